@@ -5,6 +5,7 @@ using System.Web;
 using System.IO;
 using System.Runtime.InteropServices ;
 using System.Windows.Forms;
+using Outlook = Microsoft.Office.Interop.Outlook;
 using RssPopper.InputInterface;
 using RssPopper.Helpers;
 
