@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.Office.Core
 {
-	public enum MsoBarPosition { msoBarLeft = 0, msoBarTop = 1, msoBarRight = 2, msoBarBottom = 3, msoBarFloating = 4 }
+	public enum MsoBarPosition { msoBarTop = 1 }
 
 	public class CommandBars
 	{
@@ -40,8 +40,8 @@ namespace Microsoft.Office.Core
 
 namespace Extensibility
 {
-	public enum ext_ConnectMode { ext_cm_AfterStartup = 0, ext_cm_Startup = 1 }
-	public enum ext_DisconnectMode { ext_dm_HostShutdown = 0, ext_dm_UserClosed = 1 }
+	public enum ext_ConnectMode { ext_cm_Startup = 1 }
+	public enum ext_DisconnectMode { ext_dm_HostShutdown = 0 }
 
 	public interface IDTExtensibility2
 	{

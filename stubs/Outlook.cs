@@ -10,8 +10,8 @@ namespace Microsoft.Office.Interop.Outlook
 {
 	public enum OlItemType { olMailItem = 0, olPostItem = 6 }
 	public enum OlAttachmentType { olByValue = 1 }
-	public enum OlBodyFormat { olFormatUnspecified = 0, olFormatPlain = 1, olFormatHTML = 2 }
-	public enum OlInspectorClose { olSave = 0, olDiscard = 1 }
+	public enum OlBodyFormat { olFormatHTML = 2 }
+	public enum OlInspectorClose { olSave = 0 }
 	public enum OlDefaultFolders { olFolderInbox = 6 }
 	public enum OlUserPropertyType { olText = 1, olDateTime = 5 }
 
