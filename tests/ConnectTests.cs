@@ -52,5 +52,10 @@ public class ConnectTests
 		connect.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
 		Assert.Equal(1, app.QuitCount);
 		Assert.False(app.GetNamespace("MAPI").LoggedOn);
+
+		// A tick that was already queued when the waiter was disposed does nothing
+		WaitForUIThread waiter = new WaitForUIThread(connect);
+		waiter.Dispose();
+		waiter.OnTimer(null);
 	}
 }

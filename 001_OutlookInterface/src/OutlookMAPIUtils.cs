@@ -266,7 +266,7 @@ namespace OutlookInterface
 
             PR_RESPONSE_REQUESTED   = PROP_TAG(PT_BOOLEAN, 99);
             PR_MSG_EDITOR_FORMAT    = PROP_TAG(PT_LONG,(0x5909));
-            PR_PROCESSED            = PROP_TAG(PT_BOOLEAN,(0x710A));
+            PR_PROCESSED            = PROP_TAG(PT_BOOLEAN,(0x7D01));
             // Ids from 0x8000 up are still within 16 bits, so the shift keeps them whole; for
             // example 0x8021 with PT_BOOLEAN gives 0x8021000B.
             PR_MEETING_ALL_DAY_EVENT = PROP_TAG(PT_BOOLEAN,((uint) 0x8021));

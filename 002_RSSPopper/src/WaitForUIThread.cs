@@ -29,8 +29,11 @@ namespace RSSPopper
         /// <param name="state"></param>
         public void OnTimer(object state)
         {
-            // Runs on every tick, so setup must tolerate repeated calls.
-            _outlookAddInConnect.InitRssPopperToolbar();
+            // Runs on every tick, so setup must tolerate repeated calls; a tick queued before
+            // Dispose may still come after it and then finds no add-in.
+            Connect outlookAddInConnect = _outlookAddInConnect;
+            if (outlookAddInConnect != null)
+                outlookAddInConnect.InitRssPopperToolbar();
         }
 
         public void Dispose()
