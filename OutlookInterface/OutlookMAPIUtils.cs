@@ -2,7 +2,6 @@ using System.Web;
 using Microsoft.Win32;
 
 using Outlook = Microsoft.Office.Interop.Outlook;
-using MAPI = Microsoft.Office.Interop.Outlook.MAPITable;
 
 
 namespace OutlookInterface

@@ -15,10 +15,6 @@ namespace Microsoft.Office.Interop.Outlook
 	public enum OlDefaultFolders { olFolderInbox = 6 }
 	public enum OlUserPropertyType { olText = 1, olDateTime = 5 }
 
-	public class MAPITable
-	{
-	}
-
 	//
 	// Application: a fresh Outlook with one store, "Personal Folders", holding "Inbox"
 	//
