@@ -453,7 +453,7 @@ namespace OutlookInterface
                 GetTargetMAPIFolder(item.DestinationFolder, out targetFolderID, out targetStoreID);
 
 				// Retrieve the destination MAPI folder instance
-				Outlook.MAPIFolder targetFolderRef = _oSession.GetFolderFromID(targetFolderID, targetStoreID) as Outlook.MAPIFolder;
+				Outlook.MAPIFolder targetFolderRef = _oSession.GetFolderFromID(targetFolderID, targetStoreID);
 
 				// Create an empty Post in the taget folder
 				OutlookItem outlookItem = null;
@@ -490,7 +490,7 @@ namespace OutlookInterface
 
                         if (((CalendarItem) item).Remainder.IsSet)
                         {
-                            SetMapiProp(outlookItem.MAPIOBJECT, MapiDef.PR_MEETING_REMAINDER_MINUTES_BEFORE_START, (long)((CalendarItem) item).Remainder.MinutesBeforeStart);
+                            SetMapiProp(outlookItem.MAPIOBJECT, MapiDef.PR_MEETING_REMAINDER_MINUTES_BEFORE_START, ((CalendarItem) item).Remainder.MinutesBeforeStart);
                             // The reminder time is the meeting start; the lead time goes in the
                             // separate minutes property.
                             SetMapiProp(outlookItem.MAPIOBJECT, MapiDef.PR_MEETING_REMAINDER_TIME, ((CalendarItem) item).SingleEventDateTime.StartTime.ToFileTime());
@@ -586,10 +586,10 @@ namespace OutlookInterface
 				// The third argument also adds the field to the folder, so FeedID and
 				// PublicationDate can be shown as columns.
 				Outlook.UserProperty feedIDProperty = outlookItem.UserProperties.Add("FeedID", Outlook.OlUserPropertyType.olText, true, System.Reflection.Missing.Value);
-				feedIDProperty.Value = (object)item.FeedID;				
+				feedIDProperty.Value = item.FeedID;				
 
 				Outlook.UserProperty pubDateProperty = outlookItem.UserProperties.Add("PublicationDate", Outlook.OlUserPropertyType.olDateTime, true, System.Reflection.Missing.Value);
-				pubDateProperty.Value = (object)item.PublicationDate;
+				pubDateProperty.Value = item.PublicationDate;
 				
 				// The entry id is read before Publish and used to reopen the item after its
 				// wrappers are released.

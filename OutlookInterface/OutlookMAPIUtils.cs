@@ -264,14 +264,14 @@ namespace OutlookInterface
             PR_CONVERSATION_TOPIC_A = PROP_TAG(PT_STRING8, 112);
 
             PR_RESPONSE_REQUESTED   = PROP_TAG(PT_BOOLEAN, 99);
-            PR_MSG_EDITOR_FORMAT    = PROP_TAG(PT_LONG,(0x5909));
-            PR_PROCESSED            = PROP_TAG(PT_BOOLEAN,(0x7D01));
+            PR_MSG_EDITOR_FORMAT    = PROP_TAG(PT_LONG, 0x5909);
+            PR_PROCESSED            = PROP_TAG(PT_BOOLEAN, 0x7D01);
             // Ids from 0x8000 up are still within 16 bits, so the shift keeps them whole; for
             // example 0x8021 with PT_BOOLEAN gives 0x8021000B.
-            PR_MEETING_ALL_DAY_EVENT = PROP_TAG(PT_BOOLEAN,((uint) 0x8021));
-            PR_MEETING_REMAINDER_SET = PROP_TAG(PT_BOOLEAN,((uint) 0x8013));
-            PR_MEETING_REMAINDER_TIME = PROP_TAG(PT_SYSTIME,((uint) 0x8026));
-            PR_MEETING_REMAINDER_MINUTES_BEFORE_START = PROP_TAG(PT_LONG,((uint) 0x8027));
+            PR_MEETING_ALL_DAY_EVENT = PROP_TAG(PT_BOOLEAN, 0x8021);
+            PR_MEETING_REMAINDER_SET = PROP_TAG(PT_BOOLEAN, 0x8013);
+            PR_MEETING_REMAINDER_TIME = PROP_TAG(PT_SYSTIME, 0x8026);
+            PR_MEETING_REMAINDER_MINUTES_BEFORE_START = PROP_TAG(PT_LONG, 0x8027);
 
             PR_ATTACHMENT_X400_PARAMETERS   = PROP_TAG(PT_BINARY,  0x3700);
             // PR_ATTACH_DATA_OBJ and PR_ATTACH_DATA_BIN share id 0x3701 and differ only in the
