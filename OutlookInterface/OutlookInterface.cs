@@ -402,11 +402,11 @@ namespace OutlookInterface
 			fs.Write(data,0,data.Length);
 			fs.Close();
 
-			Outlook.Attachment Attachment = outlookItem.Attachments.Add(attachmentFileName,
+			Outlook.Attachment outlookAttachment = outlookItem.Attachments.Add(attachmentFileName,
 				Outlook.OlAttachmentType.olByValue,1, rssAttachment.FileName);
 
-			OutlookItem.ReleaseObject(Attachment);
-			Attachment = null;
+			OutlookItem.ReleaseObject(outlookAttachment);
+			outlookAttachment = null;
 
 			// olByValue copies the contents into the item, so the temp file is no longer needed.
 			IOHelper.ForceDelete(attachmentFileName);
@@ -564,9 +564,8 @@ namespace OutlookInterface
 
 				// Must do that a 2nd time after FixPost... no kidding
 				outlookItem.Save();
-				string postSubject = item.GetCleanTitle();
 
-				outlookItem.Subject = postSubject;
+				outlookItem.Subject = item.GetCleanTitle();
 				if(_majorOutlookVersion >= 10)
 					outlookItem.BodyFormat = Outlook.OlBodyFormat.olFormatHTML;
 
